@@ -113,7 +113,7 @@ namespace TCConfigII
                     .FirstOrDefault();
 
             // Replaced by the subnet broadcast address only when a matching interface is found.
-            ipAddressString = IPAddress.Broadcast.ToString();
+            BroadcastIP = IPAddress.Broadcast.ToString();
             foreach (NetworkInterface netInf in NetworkInterface.GetAllNetworkInterfaces())
             {
                 if (netInf.NetworkInterfaceType == NetworkInterfaceType.Loopback)
@@ -146,6 +146,7 @@ namespace TCConfigII
             sck = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);  
             // Connect on a UDP socket only sets the default destination. No handshake takes place
             // and nothing is sent until Send.
+            sck.EnableBroadcast = true;
             sck.Connect(BroadcastIP,  sendPort); // IP OF DEVICE , PORT OF DEVICE
 
             if (sck.Connected) Console.WriteLine("CONNECTED!!!!!!!!!!!!!!!!!!!!!!!");
@@ -165,6 +166,7 @@ namespace TCConfigII
             int iTimeOutSeconds = 5;
             myTimer = new System.Timers.Timer(iTimeOutSeconds * 1000);
             myTimer.Interval = iTimeOutSeconds * 1000;
+            myTimer.Elapsed += OnTimedEvent;
 
             myTimer.Enabled = true;
             try 
@@ -202,6 +204,7 @@ namespace TCConfigII
                     }
                 }
                 button3.Enabled = true;
+                MsgFrmDemo.Close();
             }
             catch (SocketException)
             {
