@@ -125,7 +125,7 @@ namespace TCConfigII
                     {
                         // Finds the unicast entry for localIP so that its interface's IPv4 mask
                         // can be used to derive the subnet broadcast address.
-                        if (unicastAddress.Address.ToString().Contains(localIP.ToString()))
+                        if (unicastAddress.Address.ToString() == localIP)
                         {
                             Console.WriteLine("\tIP Address is {0}", unicastAddress.Address);
                             Console.WriteLine("\tSubnet Mask is {0}", unicastAddress.IPv4Mask);
@@ -147,12 +147,18 @@ namespace TCConfigII
             // Connect on a UDP socket only sets the default destination. No handshake takes place
             // and nothing is sent until Send.
             sck.EnableBroadcast = true;
-            sck.Connect(BroadcastIP,  sendPort); // IP OF DEVICE , PORT OF DEVICE
+            try
+            {
+                sck.Connect(BroadcastIP,  sendPort); // IP OF DEVICE , PORT OF DEVICE
 
-            if (sck.Connected) Console.WriteLine("CONNECTED!!!!!!!!!!!!!!!!!!!!!!!");
+                if (sck.Connected) Console.WriteLine("CONNECTED!!!!!!!!!!!!!!!!!!!!!!!");
 
-            int amountSent = sck.Send(Encoding.Default.GetBytes(BroadcastMsg)); // sent to UDP method      
-            sck.Close(); 
+                int amountSent = sck.Send(Encoding.Default.GetBytes(BroadcastMsg)); // sent to UDP method      
+            }
+            finally
+            {
+                sck.Close(); 
+            }
             // Prevents a second search from starting while this one is still receiving.
             button3.Enabled = false;
             EnableListViewItemSelection = false;
@@ -186,7 +192,7 @@ namespace TCConfigII
                     DeviceRecivedCommunicationData.IP = groupEP.Address.ToString();
                     // Ignores datagrams from this machine's own address as well as echoed search
                     // messages.
-                    if ((localIP.ToString() != DeviceRecivedCommunicationData.IP) && !ReceivedMsgBool)
+                    if ((localIP != DeviceRecivedCommunicationData.IP) && !ReceivedMsgBool)
                     {
                         // Skips one separator character after the reply prefix. For example,
                         // "TCPConv12345:Dev" has 16 characters, so the name starts at index 13
@@ -198,7 +204,7 @@ namespace TCConfigII
 
                         // CollectDataInfo adds a row only when these first characters equal
                         // ReceiveBroadcastMsg exactly.
-                        DeviceRecivedCommunicationData.FeedbackMsg = returnData.Substring(0, ReceiveBroadcastMsg.Length);
+                        DeviceRecivedCommunicationData.FeedbackMsg = returnData.Substring(0, Math.Min(returnData.Length, ReceiveBroadcastMsg.Length));
                         CollectDataInfo(); //update the datalist
                         button3.Enabled = true;
                     }
@@ -348,7 +354,7 @@ namespace TCConfigII
         public Listener (int port)
 	    {
 		    Port = port;
-            sock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         }
 
 	    public void Start ()
@@ -373,9 +379,10 @@ namespace TCConfigII
 			    return;
 
 		    sock.Close ();
+		    Listening = false;
 		    // A fresh socket is needed because a closed socket cannot be bound again by a later
 		    // Start.
-		    sock = new Socket (AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+		    sock = new Socket (AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 	    }
 	
 

@@ -34,6 +34,7 @@ namespace TCConfigII.Tests
                 // Waiting on the bound socket when the search starts: each takes one branch.
                 Send("127.0.0.1", "TCPConv12345");
                 Send("127.0.0.1", "OtherDev1234:Other");
+                Send("127.0.0.1", "TCPConv");
                 Send("127.0.0.1", "TWN12345");
                 Send("10.77.0.1", "TCPConv12345:Self");
 
