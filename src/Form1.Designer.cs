@@ -90,7 +90,7 @@ namespace TCConfigII
             this.ConnectToPrinter_btn.TabIndex = 6;
             this.ConnectToPrinter_btn.Text = "Connect to Printer";
             this.ConnectToPrinter_btn.UseVisualStyleBackColor = true;
-            this.ConnectToPrinter_btn.Click += new System.EventHandler(this.button1_Click);
+            this.ConnectToPrinter_btn.Click += new System.EventHandler(this.ConnectToPrinter_btn_Click);
             // 
             // Form1
             // 

@@ -290,7 +290,7 @@ namespace TCConfigII
             }                             
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void ConnectToPrinter_btn_Click(object sender, EventArgs e)
         {
             if (IPAddressLINK != "")
             {
