@@ -108,7 +108,7 @@ namespace TCConfigII
             string localIP = "";
             host = Dns.GetHostEntry(Dns.GetHostName());
             localIP = host.AddressList
-                    .Where(addr => addr.AddressFamily.ToString() == "InterNetwork")
+                    .Where(addr => addr.AddressFamily == AddressFamily.InterNetwork)
                     .Select(addr => addr.ToString())
                     .FirstOrDefault();
 
@@ -130,7 +130,7 @@ namespace TCConfigII
                             Console.WriteLine("\tIP Address is {0}", unicastAddress.Address);
                             Console.WriteLine("\tSubnet Mask is {0}", unicastAddress.IPv4Mask);
                             subnetmaskIP = unicastAddress.IPv4Mask.ToString();
-                            BroadcastIP = GetBroadcastAddress(localIP.ToString(), subnetmaskIP);
+                            BroadcastIP = GetBroadcastAddress(localIP, subnetmaskIP);
                             broadcastFound = true;
                             break;
                         }
@@ -153,7 +153,7 @@ namespace TCConfigII
 
                 if (sck.Connected) Console.WriteLine("CONNECTED!!!!!!!!!!!!!!!!!!!!!!!");
 
-                int amountSent = sck.Send(Encoding.Default.GetBytes(BroadcastMsg)); // sent to UDP method      
+                sck.Send(Encoding.Default.GetBytes(BroadcastMsg)); // sent to UDP method      
             }
             finally
             {
@@ -256,8 +256,7 @@ namespace TCConfigII
         {
             if (DevDataList_listView.SelectedItems.Count > 0)
             {
-                ListViewItem item = new ListViewItem();               
-                item = DevDataList_listView.SelectedItems[0];
+                ListViewItem item = DevDataList_listView.SelectedItems[0];
                 // SubItems[1] is the IP column filled in by CollectDataInfo. The device name is in
                 // column 0.
                 IPAddressLINK = item.SubItems[1].Text; 
